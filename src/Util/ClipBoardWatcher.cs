@@ -2,6 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 namespace Zalvania.Util {
+    public delegate void ClipboardEventHandler();
+
     /// <summary>
     /// Hidden form whose only job is to receive clipboard change notifications for its handle.
     /// </summary>
