@@ -392,8 +392,8 @@ namespace Zalvania {
         /// </summary>
         public static void SendPaste() {
             keybd_event((byte)VK_CONTROL, 0, 0, default(UIntPtr));
-            keybd_event((byte)VK_V, 0, 2, default(UIntPtr));
             keybd_event((byte)VK_V, 0, 0, default(UIntPtr));
+            keybd_event((byte)VK_V, 0, 2, default(UIntPtr));
             keybd_event((byte)VK_CONTROL, 0, 2, default(UIntPtr));
         }
         /// <summary>

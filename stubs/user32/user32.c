@@ -5,8 +5,17 @@
  * hotkeys are key grabs on the root window, the clipboard listener watches the owner of the
  * CLIPBOARD selection (XFixes), keybd_event goes through XTest. Window messages reach Mono's
  * forms as X ClientMessages of type _SWF_PostMessageAtom, which Mono's X11 driver posts.
+ *
+ * Two things differ from Windows because X does them later than Windows does:
+ * - The program's own clipboard writes (and the clipboard being emptied) are not reported: a
+ *   posted notice of its own write would arrive after Paste had returned, so the program could
+ *   not tell it from a user's copy.
+ * - Windows gives focus back to the window in front as soon as the popup hides; on X, Mono unmaps
+ *   the popup only after the handler returns and the window manager moves focus after that, so
+ *   keybd_event queues its keys and the event thread types them once the focus has left the
+ *   program's windows (or after WAIT_FOCUS_MS).
  */
-#include <X11/Xlib.h>
+#include <X11/Xlibint.h>
 #include <X11/keysym.h>
 #include <X11/extensions/XTest.h>
 #include <X11/extensions/Xfixes.h>
@@ -22,6 +31,8 @@
 #define KEYEVENTF_KEYUP 0x2
 #define MAX_HOTKEYS 64
 #define MAX_LISTENERS 16
+#define WAIT_FOCUS_MS 1000
+#define MAX_QUEUED_KEYS 32
 
 typedef struct { int left, top, right, bottom; } WinRect;
 typedef struct { Window hwnd; int id; int vk; unsigned int mods; KeyCode code; } HotKey;
@@ -34,6 +45,9 @@ static HotKey hotkeys[MAX_HOTKEYS];
 static int hotkey_count;
 static Window listeners[MAX_LISTENERS];
 static int listener_count;
+static struct { KeyCode code; Bool press; } queued_keys[MAX_QUEUED_KEYS];
+static int queued_count;
+static int queued_wait_ms;
 static int trapped_error;
 static XErrorHandler previous_handler;
 
@@ -60,6 +74,18 @@ static int untrap_errors(void) {
     return trapped_error;
 }
 
+/* True when w was made by the client that made the program's registered windows. */
+static int own_window(Window w) {
+    XID mask = dpy->resource_mask;
+    for (int i = 0; i < listener_count; i++) {
+        if ((listeners[i] & ~mask) == (w & ~mask)) return 1;
+    }
+    for (int i = 0; i < hotkey_count; i++) {
+        if ((hotkeys[i].hwnd & ~mask) == (w & ~mask)) return 1;
+    }
+    return 0;
+}
+
 static void post_message(Window hwnd, long msg, long wparam, long lparam) {
     XEvent ev = { 0 };
     ev.xclient.type = ClientMessage;
@@ -83,22 +109,48 @@ static void handle_event(XEvent *ev) {
             }
         }
     } else if (ev->type == fixes_event_base + XFixesSelectionNotify) {
+        Window owner = ((XFixesSelectionNotifyEvent *)ev)->owner;
+        if (owner == None || own_window(owner)) {
+            return;
+        }
         for (int i = 0; i < listener_count; i++) {
             post_message(listeners[i], WM_CLIPBOARDUPDATE, 0, 0);
         }
     }
 }
 
+/* Types the queued keys once the focus is on a window of another program, or on time-out. */
+static void type_queued_keys(void) {
+    Window focus;
+    int revert;
+    XGetInputFocus(dpy, &focus, &revert);
+    if (focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy) || own_window(focus)) {
+        queued_wait_ms += 10;
+        if (queued_wait_ms < WAIT_FOCUS_MS) {
+            return;
+        }
+    }
+    for (int i = 0; i < queued_count; i++) {
+        XTestFakeKeyEvent(dpy, queued_keys[i].code, queued_keys[i].press, CurrentTime);
+    }
+    XFlush(dpy);
+    queued_count = 0;
+    queued_wait_ms = 0;
+}
+
 static void *event_loop(void *arg) {
     struct pollfd fd = { ConnectionNumber(dpy), POLLIN, 0 };
     (void)arg;
     for (;;) {
-        poll(&fd, 1, 100);
+        poll(&fd, 1, queued_count ? 10 : 100);
         pthread_mutex_lock(&lock);
         while (XPending(dpy)) {
             XEvent ev;
             XNextEvent(dpy, &ev);
             handle_event(&ev);
+        }
+        if (queued_count) {
+            type_queued_keys();
         }
         pthread_mutex_unlock(&lock);
     }
@@ -248,11 +300,12 @@ unsigned int keybd_event(unsigned char vk, unsigned char scan, unsigned int flag
     (void)scan;
     (void)extra;
     pthread_mutex_lock(&lock);
-    if (ensure_display()) {
+    if (ensure_display() && queued_count < MAX_QUEUED_KEYS) {
         KeyCode code = vk_to_keycode(vk);
         if (code) {
-            XTestFakeKeyEvent(dpy, code, (flags & KEYEVENTF_KEYUP) ? False : True, CurrentTime);
-            XFlush(dpy);
+            queued_keys[queued_count].code = code;
+            queued_keys[queued_count].press = (flags & KEYEVENTF_KEYUP) ? False : True;
+            queued_count++;
         }
     }
     pthread_mutex_unlock(&lock);
