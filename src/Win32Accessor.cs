@@ -428,8 +428,8 @@ namespace Zalvania {
         #region Registory
 
         /// <summary>
-        /// Writes or deletes the HKCU Run entry named after ProductName; DeleteValue throws if the
-        /// entry is not there, and OpenSubKey returns null if the key is missing.
+        /// Writes or deletes the HKCU Run entry named after ProductName; deleting an entry that is
+        /// not there does nothing, and OpenSubKey returns null if the key is missing.
         /// </summary>
         public static void SetStartUpRegistory(bool value) {
             RegistryKey rKey = Registry.CurrentUser.OpenSubKey
@@ -438,7 +438,7 @@ namespace Zalvania {
                 rKey.SetValue(Application.ProductName, Application.ExecutablePath);
             }
             else {
-                rKey.DeleteValue(Application.ProductName);
+                rKey.DeleteValue(Application.ProductName, false);
             }
             rKey.Close();
         }

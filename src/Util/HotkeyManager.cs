@@ -212,17 +212,17 @@ namespace Zalvania.Util {
                         case (int)Keys.None:
                             return 0x0;
                         case (int)Keys.Alt:
-                            return 0x4;
+                            return 0x1;
                         case (int)Keys.Control:
                             return 0x2;
                         case (int)Keys.Control | (int)Keys.Alt:
-                            return 0x6;
+                            return 0x3;
                         case (int)Keys.Shift:
-                            return 0x1;
+                            return 0x4;
                         case (int)Keys.Shift | (int)Keys.Alt:
                             return 0x5;
                         case (int)Keys.Shift | (int)Keys.Control:
-                            return 0x3;
+                            return 0x6;
                         default:
                             return 0x0;
                     }
