@@ -166,8 +166,8 @@ namespace Zalvania.Main
             isPasting = false;
 
             // Capture Image
-            captureImagePath = Environment.GetFolderPath(
-                Environment.SpecialFolder.ApplicationData) + "\\zalvania\\capt";
+            captureImagePath = Path.Combine(Environment.GetFolderPath(
+                Environment.SpecialFolder.ApplicationData), "zalvania", "capt");
             // CreateDirectory does nothing if the folder already exists, so this is safe on every
             // start.
             Directory.CreateDirectory(captureImagePath);
@@ -821,7 +821,7 @@ namespace Zalvania.Main
 
         void RenameGroup(string name)
         {
-            miItemMove.DropDownItems[pageList.SelectedIndex].Name = name;
+            miItemMove.DropDownItems[pageList.SelectedIndex].Text = name;
             lstCategory.Items[pageList.SelectedIndex] = name;
             pageList.ListBoxes[pageList.SelectedIndex].Name = name;
             lstCategory.RefreshText();
@@ -1189,8 +1189,8 @@ namespace Zalvania.Main
 
                 // The file name has one-second resolution, so two captures in the same second
                 // write to the same file.
-                string imagePath = captureImagePath + "\\" +
-                    DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png";
+                string imagePath = Path.Combine(captureImagePath,
+                    DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png");
                 img.Save(imagePath, ImageFormat.Png);
 
                 // The capture is put on the clipboard as well. The history entry stores only the
