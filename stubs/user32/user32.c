@@ -56,21 +56,19 @@ static const unsigned int lock_masks[] = { 0, LockMask, Mod2Mask, LockMask | Mod
 
 static int trap_handler(Display *d, XErrorEvent *e) {
     if (d != dpy) {
-        return previous_handler(d, e);
+        return previous_handler ? previous_handler(d, e) : 0;
     }
     trapped_error = e->error_code;
     return 0;
 }
 
-/* Errors of this connection are caught between these two calls, not reported process-wide. */
+/* Errors of this connection are caught here and read by untrap_errors; Mono's go to its handler. */
 static void trap_errors(void) {
     trapped_error = 0;
-    previous_handler = XSetErrorHandler(trap_handler);
 }
 
 static int untrap_errors(void) {
     XSync(dpy, False);
-    XSetErrorHandler(previous_handler);
     return trapped_error;
 }
 
@@ -96,6 +94,7 @@ static void post_message(Window hwnd, long msg, long wparam, long lparam) {
     ev.xclient.data.l[1] = msg;
     ev.xclient.data.l[2] = wparam;
     ev.xclient.data.l[3] = lparam;
+    /* A window that is gone gives BadWindow, which the handler swallows. */
     XSendEvent(dpy, hwnd, False, NoEventMask, &ev);
     XFlush(dpy);
 }
@@ -168,6 +167,7 @@ static int ensure_display(void) {
     if (!dpy) {
         return 0;
     }
+    previous_handler = XSetErrorHandler(trap_handler);
     post_atom = XInternAtom(dpy, "_SWF_PostMessageAtom", False);
     clipboard_atom = XInternAtom(dpy, "CLIPBOARD", False);
     XFixesQueryExtension(dpy, &fixes_event_base, &error_base);
