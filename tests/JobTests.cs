@@ -299,13 +299,14 @@ namespace Zalvania.Tests {
 
         [Fact]
         public void Job11_AppMenuConfigChangesAHotkeyAndAutoStartAtOnce() {
-            using (var app = new App()) {
+            using (var app = new App(registered: false)) {
                 Ui.Run(() => {
                     Ui.AnswerMessage(DialogResult.OK, app.Messages);
                     app.Click("miHelp");
-                    Assert.True(Ui.Pump(() => app.Messages.Count == 1));
+                    Assert.True(Ui.Pump(() => app.Messages.Count == 2));
 
                     string product = null, keyText = null;
+                    bool autoStart = true;
                     Ui.Answer<AboutForm>(f => {
                         product = ((Label)Ui.Field(f, "lblProduct")).Text;
                         ((Button)Ui.Field(f, "btnOk")).PerformClick();
@@ -319,11 +320,12 @@ namespace Zalvania.Tests {
                         Ui.Answer<KeyGetForm>(k => Ui.PressKey(k, Keys.Alt | Keys.P));
                         Ui.Call(f, "btnChangeKey_Click", null, EventArgs.Empty);
                         keyText = ((Label)Ui.Field(f, "lblKeyStr")).Text;
-                        ((CheckBox)Ui.Field(f, "cbxAutoLaunch")).Checked = false;
+                        autoStart = ((CheckBox)Ui.Field(f, "cbxAutoLaunch")).Checked;
                         ((Button)Ui.Field(f, "btnOk")).PerformClick();
                     });
                     app.Click("miConfig");
                     Assert.Equal("Alt+P", keyText);
+                    Assert.False(autoStart);
                     Assert.False(Win32Accessor.IsSetStartUpRegistory());
                     Assert.Equal(Keys.Alt, Hotkeys(app).GetHotKey("PrtScr").ModKey);
                     Ui.Sh("xdotool", "key alt+p");

@@ -131,7 +131,11 @@ namespace Zalvania.Tests {
         public void FirstGroupCannotBeDeletedAndCancelKeepsAGroup() {
             using (var app = new App()) {
                 Ui.Run(() => {
+                    bool asked = false;
+                    System.Windows.Forms.Timer guard = Ui.Answer<DialogForm>(f => { asked = true; f.Close(); });
                     app.Click("miGroupDelete");
+                    guard.Dispose();
+                    Assert.False(asked);
                     Assert.Single(app.Groups.Items);
                     Ui.Answer<TextInputForm>(f => ((Button)Ui.Field(f, "btnCancel")).PerformClick());
                     app.Click("miGroupAdd");

@@ -22,6 +22,8 @@ namespace Zalvania.Tests {
 
         static Ui() {
             var thread = new Thread(() => {
+                // An exception in a handler fails the test instead of opening a dialog.
+                Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
                 foreach (Action action in work.GetConsumingEnumerable()) {
                     action();
                 }
@@ -69,7 +71,7 @@ namespace Zalvania.Tests {
         /// <summary>
         /// Answers the next open form that matches, from a timer that also runs inside modal loops.
         /// </summary>
-        public static void Answer(Func<Form, bool> match, Action<Form> answer) {
+        public static System.Windows.Forms.Timer Answer(Func<Form, bool> match, Action<Form> answer) {
             var timer = new System.Windows.Forms.Timer();
             timer.Interval = 50;
             timer.Tick += (s, e) => {
@@ -81,15 +83,16 @@ namespace Zalvania.Tests {
                 }
             };
             timer.Start();
+            return timer;
         }
 
-        public static void Answer<T>(Action<T> answer) where T : Form {
-            Answer(f => f is T, f => answer((T)f));
+        public static System.Windows.Forms.Timer Answer<T>(Action<T> answer) where T : Form {
+            return Answer(f => f is T, f => answer((T)f));
         }
 
         /// <summary>Answers the next message box with the given result and keeps its text.</summary>
-        public static void AnswerMessage(DialogResult result, List<string> shown) {
-            Answer(f => f.GetType().Name == "MessageBoxForm", f => {
+        public static System.Windows.Forms.Timer AnswerMessage(DialogResult result, List<string> shown) {
+            return Answer(f => f.GetType().Name == "MessageBoxForm", f => {
                 shown.Add((string)Field(f, "msgbox_text"));
                 f.DialogResult = result;
                 f.Close();
@@ -242,7 +245,10 @@ namespace Zalvania.Tests {
 
         public void Close() {
             if (!Form.IsDisposed) {
+                // An error while saving is shown in a message box; it is answered, not waited on.
+                System.Windows.Forms.Timer guard = Ui.AnswerMessage(DialogResult.OK, Messages);
                 Form.Close();
+                guard.Dispose();
             }
             var watcher = (ClipBoardWatcher)Ui.Field(Form, "cbw");
             if (!watcher.IsDisposed) {
