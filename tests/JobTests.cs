@@ -84,6 +84,8 @@ namespace Zalvania.Tests {
                     app.Key(Keys.Return);
                     Assert.Equal("pasted text", Ui.Clip());
                     Assert.True(Ui.Pump(() => box.Text == "pasted text"));
+                    Ui.Wait(1000);
+                    Assert.Equal("pasted text", box.Text);
                     target.Close();
 
                     string folder = Ui.NewFolder();
