@@ -12,8 +12,9 @@
  *   not tell it from a user's copy.
  * - Windows gives focus back to the window in front as soon as the popup hides; on X, Mono unmaps
  *   the popup only after the handler returns and the window manager moves focus after that, so
- *   keybd_event queues its keys and the event thread types them once the focus has left the
- *   program's windows (or after WAIT_FOCUS_MS).
+ *   keybd_event queues its keys and the event thread types them once the focus has stayed on one
+ *   window of another program for SETTLE_FOCUS_MS (or after WAIT_FOCUS_MS): on its way there
+ *   the window manager may pass the focus through a window of its own, where keys are lost.
  */
 #include <X11/Xlibint.h>
 #include <X11/keysym.h>
@@ -32,6 +33,7 @@
 #define MAX_HOTKEYS 64
 #define MAX_LISTENERS 16
 #define WAIT_FOCUS_MS 1000
+#define SETTLE_FOCUS_MS 100
 #define MAX_QUEUED_KEYS 32
 
 typedef struct { int left, top, right, bottom; } WinRect;
@@ -48,6 +50,8 @@ static int listener_count;
 static struct { KeyCode code; Bool press; } queued_keys[MAX_QUEUED_KEYS];
 static int queued_count;
 static int queued_wait_ms;
+static Window settle_focus;
+static int settle_ms;
 static int trapped_error;
 static XErrorHandler previous_handler;
 
@@ -118,12 +122,15 @@ static void handle_event(XEvent *ev) {
     }
 }
 
-/* Types the queued keys once the focus is on a window of another program, or on time-out. */
+/* Types the queued keys once the focus has settled on a window of another program, or on time-out. */
 static void type_queued_keys(void) {
     Window focus;
     int revert;
     XGetInputFocus(dpy, &focus, &revert);
-    if (focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy) || own_window(focus)) {
+    settle_ms = focus == settle_focus ? settle_ms + 10 : 0;
+    settle_focus = focus;
+    if (focus == None || focus == PointerRoot || focus == DefaultRootWindow(dpy) || own_window(focus)
+        || settle_ms < SETTLE_FOCUS_MS) {
         queued_wait_ms += 10;
         if (queued_wait_ms < WAIT_FOCUS_MS) {
             return;
@@ -135,6 +142,7 @@ static void type_queued_keys(void) {
     XFlush(dpy);
     queued_count = 0;
     queued_wait_ms = 0;
+    settle_focus = None;
 }
 
 static void *event_loop(void *arg) {
