@@ -21,13 +21,18 @@ namespace Zalvania.Forms {
             }
             isWorking = true;
 
-            CaptureForm captureForm = new CaptureForm();
-            captureForm.ShowDialog();
-            Bitmap bitmap = captureForm.GetResult();
-            captureForm.Dispose();
-
-            isWorking = false;
-            return bitmap;
+            CaptureForm captureForm = null;
+            try {
+                captureForm = new CaptureForm();
+                captureForm.ShowDialog();
+                Bitmap bitmap = captureForm.GetResult();
+                return bitmap;
+            } finally {
+                if (captureForm != null) {
+                    captureForm.Dispose();
+                }
+                isWorking = false;
+            }
         }
 
         Graphics g;
@@ -54,6 +59,8 @@ namespace Zalvania.Forms {
             // both the view and the result copy from.
             bmpOriginal = (Bitmap)bmp.Clone();
             pctScreen.Image = bmp;
+            this.StartPosition = FormStartPosition.Manual;
+            this.Location = rcCaptureRange.Location;
             this.Size = rcCaptureRange.Size;
 
             brush = Brushes.Black;
