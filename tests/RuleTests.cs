@@ -198,6 +198,12 @@ namespace Zalvania.Tests {
                 Assert.Equal("x", slide.SelectedItem);
                 slide.RemoveSelectedItem();
                 Assert.Equal("z", slide.SelectedItem);
+                var single = new SlideList();
+                single.Add("only");
+                single.SelectTop();
+                single.RemoveSelectedItem();
+                Assert.Equal(-1, single.SelectedIndex);
+                Assert.Equal("", ((Label)Ui.Field(single, "lblSelected")).Text);
 
                 var pages = new MultiPageList();
                 pages.AddNewPage("p0");
@@ -213,6 +219,10 @@ namespace Zalvania.Tests {
                 pages.Back();
                 pages.Back();
                 Assert.Equal(0, pages.SelectedIndex);
+                pages.Next();
+                ListBox shown = pages.ActiveList;
+                pages.InsertNewPage(0, "p");
+                Assert.Same(shown, pages.ActiveList);
             });
         }
 

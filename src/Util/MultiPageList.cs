@@ -115,9 +115,11 @@ namespace Zalvania.Util
 				boxNew.Items.Add(item0);
 
 			// listBoxes holds pages in index order, apart from Controls, which also holds lstBase.
-			// Inserting at or before selectedIndex shifts the pages but not selectedIndex, so
-			// ActiveList then names a different box.
+			// Inserting at or before selectedIndex shifts the pages, so selectedIndex moves with
+			// them and ActiveList still names the visible box.
 			listBoxes.Insert(index, boxNew);
+			if (index <= selectedIndex && listBoxes.Count > 1)
+				selectedIndex++;
 		}
 
 		/// <summary>

@@ -209,8 +209,11 @@ namespace Zalvania.Util
 			int tmp = SelectedIndex;
 			Items.RemoveAt(SelectedIndex);
 			// SelectAt clamps, so removing the last item selects the new last one. If the list
-			// becomes empty, SelectAt returns without setting anything.
-			SelectAt(tmp);
+			// becomes empty, nothing is selected.
+			if (Items.Count == 0)
+				SelectNone();
+			else
+				SelectAt(tmp);
 		}
 		/// <summary>スライドで選択要素を移動する</summary> <param name="indexTo0"></param>
 		public void SwapSelectedItem(int indexTo0)
