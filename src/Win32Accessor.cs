@@ -401,8 +401,8 @@ namespace Zalvania {
         /// </summary>
         public static void SendCopy() {
             keybd_event((byte)VK_CONTROL, 0, 0, default(UIntPtr));
-            keybd_event((byte)VK_C, 0, 2, default(UIntPtr));
             keybd_event((byte)VK_C, 0, 0, default(UIntPtr));
+            keybd_event((byte)VK_C, 0, 2, default(UIntPtr));
             keybd_event((byte)VK_CONTROL, 0, 2, default(UIntPtr));
         }
         /// <summary>

@@ -86,6 +86,12 @@ namespace Zalvania.Tests {
                     Assert.True(Ui.Pump(() => box.Text == "pasted text"));
                     Ui.Wait(1000);
                     Assert.Equal("pasted text", box.Text);
+                    box.SelectAll();
+                    Win32Accessor.SendCopy();
+                    Ui.Wait(1500);
+                    Assert.Equal("pasted text", Ui.Clip());
+                    Ui.Wait(1000);
+                    Assert.Equal("pasted text", box.Text);
                     target.Close();
 
                     string folder = Ui.NewFolder();
@@ -257,7 +263,9 @@ namespace Zalvania.Tests {
                     }
                     window.Close();
 
+                    Point origin = Point.Empty;
                     Ui.Answer<CaptureForm>(f => {
+                        origin = f.PointToScreen(new Point(1, 1));
                         foreach (Point corner in new[] { new Point(100, 100), new Point(300, 250), Point.Empty }) {
                             Cursor.Position = corner;
                             Ui.Call(f, "CaptureForm_KeyDown", f, new KeyEventArgs(Keys.Enter));
@@ -269,6 +277,8 @@ namespace Zalvania.Tests {
                     using (var png = new Bitmap((string)((MyItem)app.List(0).Items[0]).Data)) {
                         Assert.Equal(new Size(200, 150), png.Size);
                     }
+                    // The picker's view starts at the screen's origin, where the shot starts.
+                    Assert.Equal(new Point(1, 1), origin);
                 });
             }
         }
