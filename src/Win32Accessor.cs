@@ -268,10 +268,10 @@ namespace Zalvania {
         /// <param name="hMine">なにも指定しない。再帰処理用</param>
         /// <returns></returns>
         public static IntPtr GetTargetWindow(IntPtr hMine) {
-            // Command 2 asks for the next window below hMine in Z order.
+            // Command 2 asks for the next window below hMine in Z order; zero ends the Z order.
             IntPtr hNext = GetWindow(hMine, 2);
-            if (!IsWindowVisible(hNext)) {
-                GetTargetWindow(hNext);
+            if (hNext != IntPtr.Zero && !IsWindowVisible(hNext)) {
+                return GetTargetWindow(hNext);
             }
             return hNext;
         }
@@ -282,7 +282,7 @@ namespace Zalvania {
             // process_id receives the owning process id.
             uint target_pid, process_id;
 
-            uint main_thread_id = (uint)System.Threading.Thread.CurrentThread.ManagedThreadId;
+            uint main_thread_id = (uint)GetCurrentThreadId();
             target_pid = GetWindowThreadProcessId(GetForegroundWindow(), out process_id);
 
             IntPtr hFocus;
@@ -413,13 +413,16 @@ namespace Zalvania {
             var curTid = GetCurrentThreadId();
             var insTid = GetWindowThreadProcessId(GetForegroundWindow(), IntPtr.Zero);
             // Input is attached to the foreground thread so that GetCaretPos and GetFocus see that
-            // thread's caret and focus; it is not detached here.
+            // thread's caret and focus, and detached again before returning.
             Win32Accessor.AttachThreadInput(curTid, insTid, true);
-            if (!GetCaretPos(out p))
+            if (!GetCaretPos(out p)) {
+                Win32Accessor.AttachThreadInput(curTid, insTid, false);
                 return p;
+            }
             // GetCaretPos gives client coordinates of the focused control; ClientToScreen maps
             // them to the screen.
             ClientToScreen(GetFocus(), out p);
+            Win32Accessor.AttachThreadInput(curTid, insTid, false);
             return p;
         }
 
