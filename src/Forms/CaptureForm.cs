@@ -188,6 +188,12 @@ namespace Zalvania.Forms {
             if (disposing && (components != null)) {
                 components.Dispose();
             }
+            if (disposing) {
+                // GetResult hands out a copy, so the shots and their Graphics end with the form.
+                g.Dispose();
+                bmp.Dispose();
+                bmpOriginal.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -22,6 +22,7 @@ namespace Zalvania.Forms {
 
             modKey0 = keyGetForm.modKey;
             mainKey0 = keyGetForm.mainKey;
+            keyGetForm.Dispose();
         }
 
         private void KeyGetForm_KeyDown(object sender, KeyEventArgs e) {

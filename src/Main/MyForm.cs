@@ -1187,10 +1187,10 @@ namespace Zalvania.Main
                     return;
                 }
 
-                // The file name has one-second resolution, so two captures in the same second
-                // write to the same file.
+                // The file name has millisecond resolution, so two captures in the same second
+                // write to two files.
                 string imagePath = Path.Combine(captureImagePath,
-                    DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".png");
+                    DateTime.Now.ToString("yyyyMMdd_HHmmss_fff") + ".png");
                 img.Save(imagePath, ImageFormat.Png);
 
                 // The capture is put on the clipboard as well. The history entry stores only the
@@ -1209,7 +1209,11 @@ namespace Zalvania.Main
             try
             {
                 // ディスプレイの拡大率を取得
-                double factor = this.CreateGraphics().DpiX / 96f;
+                double factor;
+                using (Graphics screen = this.CreateGraphics())
+                {
+                    factor = screen.DpiX / 96f;
+                }
 
                 // Graphicsオブジェクトへコピー
                 rc.X = (int)(rc.X * factor);

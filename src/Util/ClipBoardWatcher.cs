@@ -23,8 +23,11 @@ namespace Zalvania.Util {
         }
 
         protected override void Dispose(bool disposing) {
-            // Reading Handle here can recreate a window that was already destroyed.
-            RemoveClipboardFormatListener(this.Handle);
+            // Reading Handle would recreate a window that was already destroyed, whose listener
+            // went with it.
+            if (this.IsHandleCreated) {
+                RemoveClipboardFormatListener(this.Handle);
+            }
             base.Dispose(disposing);
         }
 
