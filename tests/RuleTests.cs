@@ -198,6 +198,8 @@ namespace Zalvania.Tests {
                 Assert.Equal("x", slide.SelectedItem);
                 slide.RemoveSelectedItem();
                 Assert.Equal("z", slide.SelectedItem);
+                slide.Insert(0, "w");
+                Assert.Equal("z", slide.SelectedItem);
                 var single = new SlideList();
                 single.Add("only");
                 single.SelectTop();

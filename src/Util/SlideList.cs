@@ -139,6 +139,9 @@ namespace Zalvania.Util
 		public void Insert(int index, object item0)
 		{
 			Items.Insert(index, item0);
+			// The selection moves with the item it was on.
+			if (index <= selectedIndex && Items.Count > 1)
+				selectedIndex++;
 		}
 
 		/// <summary>最上位を選択する。要素が0件の場合は何もせずにfalseを返す</summary>
