@@ -415,15 +415,16 @@ namespace Zalvania {
             // Input is attached to the foreground thread so that GetCaretPos and GetFocus see that
             // thread's caret and focus, and detached again before returning.
             Win32Accessor.AttachThreadInput(curTid, insTid, true);
-            if (!GetCaretPos(out p)) {
-                Win32Accessor.AttachThreadInput(curTid, insTid, false);
+            try {
+                if (!GetCaretPos(out p))
+                    return p;
+                // GetCaretPos gives client coordinates of the focused control; ClientToScreen maps
+                // them to the screen.
+                ClientToScreen(GetFocus(), out p);
                 return p;
+            } finally {
+                Win32Accessor.AttachThreadInput(curTid, insTid, false);
             }
-            // GetCaretPos gives client coordinates of the focused control; ClientToScreen maps
-            // them to the screen.
-            ClientToScreen(GetFocus(), out p);
-            Win32Accessor.AttachThreadInput(curTid, insTid, false);
-            return p;
         }
 
         #endregion
