@@ -435,7 +435,7 @@ namespace Zalvania.Main
                 // set to the image path in PreviewItem, and that must not overwrite the data.
                 // Errors are swallowed because crtItem may be null while the lists are being
                 // rebuilt.
-                if (crtItem.Type == 4 || crtItem.Type == 1)
+                if (crtItem.Type == MyItem.TYPE_OPEN_PATH || crtItem.Type == MyItem.TYPE_PASTE_TEXT)
                 {
                     crtItem.Data = txtPreview.Text;
                 }
@@ -454,7 +454,7 @@ namespace Zalvania.Main
         {
             try
             {
-                if (crtItem.Type == 3)
+                if (crtItem.Type == MyItem.TYPE_PASTE_PATH_IMAGE)
                 {
                     // The path is quoted so that paths with spaces reach the editor as one
                     // argument.
@@ -935,21 +935,21 @@ namespace Zalvania.Main
                 return;
             }
 
-            if (item.Type == 1)
+            if (item.Type == MyItem.TYPE_PASTE_TEXT)
             {
                 Paste(item.Data);
             }
-            else if (item.Type == 2)
+            else if (item.Type == MyItem.TYPE_PASTE_SHAPE)
             {
                 Paste(item.Data);
             }
-            else if (item.Type == 3)
+            else if (item.Type == MyItem.TYPE_PASTE_PATH_IMAGE)
             {
                 // Type 3 data is a file path on disk. The image is loaded from it again on each
                 // paste, so a deleted capture file throws here.
                 Paste(new Bitmap(item.Data.ToString()));
             }
-            else if (item.Type == 4)
+            else if (item.Type == MyItem.TYPE_OPEN_PATH)
             {
                 OpenFile(item.Data.ToString());
             }
@@ -1036,21 +1036,21 @@ namespace Zalvania.Main
                 return;
             }
 
-            if (crtItem.Type == 1)
+            if (crtItem.Type == MyItem.TYPE_PASTE_TEXT)
             {
                 txtPreview.Text = crtItem.Data.ToString();
                 txtPreview.BringToFront();
                 txtPreview.ReadOnly = false;
                 txtPreview.BackColor = Color.White;
             }
-            else if (crtItem.Type == 2)
+            else if (crtItem.Type == MyItem.TYPE_PASTE_SHAPE)
             {
                 txtPreview.Text = "Office Shape";
                 txtPreview.BringToFront();
                 txtPreview.ReadOnly = true;
                 txtPreview.BackColor = Color.DarkGray;
             }
-            else if (crtItem.Type == 3)
+            else if (crtItem.Type == MyItem.TYPE_PASTE_PATH_IMAGE)
             {
                 // For images, the path is loaded into the picture box and also copied into the
                 // text box, which stays behind it.
@@ -1059,7 +1059,7 @@ namespace Zalvania.Main
                 txtPreview.ReadOnly = true;
                 txtPreview.BackColor = Color.DarkGray;
             }
-            else if (crtItem.Type == 4)
+            else if (crtItem.Type == MyItem.TYPE_OPEN_PATH)
             {
                 txtPreview.Text = crtItem.Data.ToString();
                 txtPreview.BringToFront();
@@ -1105,7 +1105,7 @@ namespace Zalvania.Main
                     }
 
                     cbObject = data;
-                    AddItem(new MyItem(cbObject, 1));
+                    AddItem(new MyItem(cbObject, MyItem.TYPE_PASTE_TEXT));
                 }
                 // Office描画要素をコピーしていたら、リストに追加
                 else if (Clipboard.ContainsData("Art::GVML ClipFormat"))
@@ -1131,7 +1131,7 @@ namespace Zalvania.Main
                     }
 
                     cbObject = data.ToArray();
-                    AddItem(new MyItem(cbObject, 2));
+                    AddItem(new MyItem(cbObject, MyItem.TYPE_PASTE_SHAPE));
                 }
                 // ファイルをコピーしていたら、ファイルパスをリストに追加
                 else if (Clipboard.ContainsFileDropList())
@@ -1152,7 +1152,7 @@ namespace Zalvania.Main
 
                     // 先頭のみ
                     cbObject = filePaths[0];
-                    AddItem(new MyItem(cbObject, 4));
+                    AddItem(new MyItem(cbObject, MyItem.TYPE_OPEN_PATH));
                 }
             }
             catch (Exception)
@@ -1196,7 +1196,7 @@ namespace Zalvania.Main
                 // The capture is put on the clipboard as well. The history entry stores only the
                 // file path, as type 3.
                 Clipboard.SetImage(img);
-                AddItem(new MyItem(imagePath, 3));
+                AddItem(new MyItem(imagePath, MyItem.TYPE_PASTE_PATH_IMAGE));
             }
             catch (Exception ex)
             {
