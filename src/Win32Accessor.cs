@@ -278,18 +278,18 @@ namespace Zalvania {
 
         // フォーカスのあるコントロールを取得する
         public static IntPtr GetFocusWindow() {
-            // target_pid receives the owning thread id returned by GetWindowThreadProcessId, and
-            // process_id receives the owning process id.
-            uint target_pid, process_id;
+            // target_thread_id receives the owning thread id returned by GetWindowThreadProcessId,
+            // and process_id receives the owning process id.
+            uint target_thread_id, process_id;
 
             uint main_thread_id = (uint)GetCurrentThreadId();
-            target_pid = GetWindowThreadProcessId(GetForegroundWindow(), out process_id);
+            target_thread_id = GetWindowThreadProcessId(GetForegroundWindow(), out process_id);
 
             IntPtr hFocus;
 
             // When the ids match, GetFocus is called directly; otherwise the focus is read from
             // the other thread's GUI state.
-            if (target_pid == main_thread_id) {
+            if (target_thread_id == main_thread_id) {
                 hFocus = GetFocus();
             }
             else {
@@ -297,7 +297,7 @@ namespace Zalvania {
                 // GetGUIThreadInfo needs cbSize set, or the call fails and hwndFocus stays zero.
                 info.cbSize = Marshal.SizeOf(info);
                 // On failure, info keeps its zeroed fields, so IntPtr.Zero is returned.
-                GetGUIThreadInfo(target_pid, ref info);
+                GetGUIThreadInfo(target_thread_id, ref info);
                 hFocus = info.hwndFocus;
             }
             return hFocus;
@@ -393,8 +393,8 @@ namespace Zalvania {
         public static void SendPaste() {
             keybd_event((byte)VK_CONTROL, 0, 0, default(UIntPtr));
             keybd_event((byte)VK_V, 0, 0, default(UIntPtr));
-            keybd_event((byte)VK_V, 0, 2, default(UIntPtr));
-            keybd_event((byte)VK_CONTROL, 0, 2, default(UIntPtr));
+            keybd_event((byte)VK_V, 0, KEYEVENTF_KEYUP, default(UIntPtr));
+            keybd_event((byte)VK_CONTROL, 0, KEYEVENTF_KEYUP, default(UIntPtr));
         }
         /// <summary>
         /// Same sequence as SendPaste, but with C instead of V.
@@ -402,8 +402,8 @@ namespace Zalvania {
         public static void SendCopy() {
             keybd_event((byte)VK_CONTROL, 0, 0, default(UIntPtr));
             keybd_event((byte)VK_C, 0, 0, default(UIntPtr));
-            keybd_event((byte)VK_C, 0, 2, default(UIntPtr));
-            keybd_event((byte)VK_CONTROL, 0, 2, default(UIntPtr));
+            keybd_event((byte)VK_C, 0, KEYEVENTF_KEYUP, default(UIntPtr));
+            keybd_event((byte)VK_CONTROL, 0, KEYEVENTF_KEYUP, default(UIntPtr));
         }
         /// <summary>
         /// Returns the caret in screen coordinates, or (0,0) when the caret cannot be read.
@@ -474,7 +474,7 @@ namespace Zalvania {
                 case Keys.Left:
                     return (IntPtr)Win32Accessor.VK_LEFT;
                 default:
-                    return (IntPtr)(IntPtr.Zero);
+                    return IntPtr.Zero;
             }
 
         }
