@@ -25,8 +25,7 @@ namespace Zalvania.Forms {
             try {
                 captureForm = new CaptureForm();
                 captureForm.ShowDialog();
-                Bitmap bitmap = captureForm.GetResult();
-                return bitmap;
+                return captureForm.GetResult();
             } finally {
                 if (captureForm != null) {
                     captureForm.Dispose();
