@@ -21,15 +21,12 @@ namespace Zalvania.Forms {
             }
             isWorking = true;
 
-            CaptureForm captureForm = null;
             try {
-                captureForm = new CaptureForm();
-                captureForm.ShowDialog();
-                return captureForm.GetResult();
-            } finally {
-                if (captureForm != null) {
-                    captureForm.Dispose();
+                using (CaptureForm captureForm = new CaptureForm()) {
+                    captureForm.ShowDialog();
+                    return captureForm.GetResult();
                 }
+            } finally {
                 isWorking = false;
             }
         }
